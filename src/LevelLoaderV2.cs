@@ -36,6 +36,7 @@ public partial class LevelLoader : MonoBehaviour
         };
         DontDestroyOnLoad(gameObject);
         Self = gameObject;
+        LevelPath = System.IO.Path.Combine(Application.dataPath, "Levels");
         SceneManager.sceneLoaded += sceneLoaded;
         ResetVars();
     }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelButton : MonoBehaviour
+{
+    public string level;
+    public int index;
+}
