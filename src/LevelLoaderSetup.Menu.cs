@@ -22,10 +22,7 @@ public partial class LevelLoaderSetup
         }
 
         NoLevel = AddLevelMenuItem("Default", 5, OnDefaultClick);
-        AddLevelMenuItem("Previous", 6, () =>
-        {
-            if (curPage > 0) ChangePage(-1);
-        });
+        AddLevelMenuItem("Previous", 6, () => ChangePage(-1));
         AddLevelMenuItem("Next", 7, () =>
         {
             if ((curPage + 1) * levelButtons.Length < levelNames.Length) ChangePage(1);

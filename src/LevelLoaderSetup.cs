@@ -212,7 +212,7 @@ public partial class LevelLoaderSetup : MonoBehaviour
 
     public void ChangePage(int inc)
     {
-        curPage += inc;
+        curPage = System.Math.Max(curPage + inc, 0);
         UpdateLevelButtons(curPage);
     }
 }
