@@ -70,26 +70,26 @@ public partial class LevelLoaderSetup : MonoBehaviour
     }
 
 
-    void copyFrom(Transform t, Transform transform)
+    void copyFrom(Transform t, Transform source)
     {
-        t.position = transform.position;
-        t.rotation = transform.rotation;
-        t.localScale = transform.localScale;
+        t.position = source.position;
+        t.rotation = source.rotation;
+        t.localScale = source.localScale;
     }
 
-    void copyFrom(GameObject g, GameObject gameObject)
+    void copyFrom(GameObject g, GameObject source)
     {
-        g.transform.position = gameObject.transform.position;
-        g.transform.rotation = gameObject.transform.rotation;
-        g.transform.localScale = gameObject.transform.localScale;
+        g.transform.position = source.transform.position;
+        g.transform.rotation = source.transform.rotation;
+        g.transform.localScale = source.transform.localScale;
     }
 
-    GameObject AddMenuItem(string Text)
+    GameObject AddMenuItem(string text)
     {
-        var g = new GameObject(Text);
+        var g = new GameObject(text);
         var t = g.AddComponent<TextMeshProUGUI>();
         g.GetComponent<RectTransform>().sizeDelta = new Vector2(710.5f, 64.0f);
-        t.text = Text;
+        t.text = text;
 
         t.font = StandardFont;
         t.fontSize = 64;
