@@ -39,7 +39,7 @@ public partial class LevelLoaderSetup : MonoBehaviour
 
         var g = AddMenuItem("Select Level");
         LevelSelect = g;
-        var c = UnityEngine.Color.black;
+        var c = Color.black;
         c.a = 0;
         LevelSelect.GetComponent<TextMeshProUGUI>().color = c;
 
@@ -93,7 +93,7 @@ public partial class LevelLoaderSetup : MonoBehaviour
 
         t.font = StandardFont;
         t.fontSize = 64;
-        t.color = UnityEngine.Color.black;
+        t.color = Color.black;
 
         return g;
     }
