@@ -15,12 +15,12 @@ public partial class LevelLoader
         IsLoading = true;
         FromSave = !string.IsNullOrEmpty(targetScene);
 
-        if (scene != null)
+        if (sceneBundle != null)
         {
-            scene.Unload(false);
+            sceneBundle.Unload(false);
         }
-        scene = AssetBundle.LoadFromFile(SelectedLevel);
-        SceneManager.LoadScene(scene.GetAllScenePaths()[0], LoadSceneMode.Additive);
+        sceneBundle = AssetBundle.LoadFromFile(SelectedLevel);
+        SceneManager.LoadScene(sceneBundle.GetAllScenePaths()[0], LoadSceneMode.Additive);
 
         yield return null;
 

@@ -11,7 +11,7 @@ public partial class LevelLoader : MonoBehaviour
 
     private static GameObject Self;
 
-    private static AssetBundle scene;
+    private static AssetBundle sceneBundle;
 
     public static bool LevelLoaded = false;
 
